@@ -1,0 +1,101 @@
+using System.ComponentModel;
+using System.Linq;
+using System.Threading.Tasks;
+using Norlevex.DataModel;
+
+namespace Norlevex.Launcher.ViewModels
+{
+    /// <summary>
+    /// Job node whose children are its steps; its change state is derived from those step nodes.
+    /// </summary>
+    public class JobDefinitionViewModel : TreeNodeViewModel
+    {
+        private JobDefinition _jobdefinition;
+        private JobStepDefinitionViewModel _selectedJobStep;
+
+        public JobDefinitionViewModel(BaseClass dataObject) : base(dataObject)
+        {
+            ImageKey = ImageKeys.JobIcon;
+            CanChange = true;
+
+            Resolve(dataObject);   
+        }
+
+        /// <summary>
+        /// Rebuilds the step nodes from a definition, discarding any edits held in the old nodes,
+        /// and selects the first step when there is one.
+        /// </summary>
+        private void Resolve(BaseClass dataObject)
+        {
+            _jobdefinition = dataObject as JobDefinition;
+            Children.Clear();
+            _jobdefinition.Steps.ToList().ForEach(CreateChildrenNode);
+            if (Children.Any()) SelectedJobStep = Children.First() as JobStepDefinitionViewModel;
+        }
+
+        public JobStepDefinitionViewModel SelectedJobStep
+        {
+            get
+            {
+                return _selectedJobStep;
+            }
+            set
+            {
+                if (_selectedJobStep == value) return;
+                // Moves the handler from the old step to the new one so only the selected step
+                // raises JobStepCommands updates.
+                if (_selectedJobStep != null) _selectedJobStep.PropertyChanged -= OnSelectedStepChanged;
+                _selectedJobStep = value;
+                if (_selectedJobStep != null) _selectedJobStep.PropertyChanged += OnSelectedStepChanged;
+                NotifyOfPropertyChange("JobStepCommands");
+            }
+        }
+
+        private void OnSelectedStepChanged(object sender, PropertyChangedEventArgs e)
+        {
+            NotifyOfPropertyChange("JobStepCommands");
+        }
+
+        /// <summary>
+        /// A job counts as changed whenever any step node reports a change.
+        /// </summary>
+        public override bool IsChanged => Children.Any(c => c.IsChanged);
+
+        public override async Task Undo()
+        {
+            // Rebuilding from the stored definition drops step edits, since they live only in the
+            // step nodes.
+            Resolve(_jobdefinition);
+            Refresh();
+        }
+
+        public override async Task Apply()
+        {
+            SetBusyStatus(true);
+            // The sent definition is assembled from the current step nodes, keeping the stored
+            // name and search path.
+            var jd = BuildDefinition();
+            await ApplicationContext.ActiveServer.UpdateJob(jd);
+            // After the update, nodes are rebuilt from the sent definition, so they become the new
+            // baseline for Undo.
+            Resolve(jd);
+            Refresh();
+            SetBusyStatus(false);
+        }
+
+        private JobDefinition BuildDefinition()
+        {
+            var jd = new JobDefinition(_jobdefinition.DefaultName, _jobdefinition.SearchPath);
+            foreach (var vm in Children)
+            {
+                jd.Steps.Add((vm as JobStepDefinitionViewModel).ToJobStepDefinition());
+            }
+            return jd;
+        }
+
+        private void CreateChildrenNode(JobStepDefinition jsd)
+        {
+            Children.Add(TreeNodeFactory.CreateTreeNodeViewModel(jsd, null));
+        }
+    }
+}

@@ -314,6 +314,18 @@ namespace Norlevex.Launcher.Properties {
             }
         }
         
+        public static string Messagebox_Validation {
+            get {
+                return ResourceManager.GetString("Messagebox_Validation", resourceCulture);
+            }
+        }
+        
+        public static string Messagebox_ValidationXmlSuccessfull {
+            get {
+                return ResourceManager.GetString("Messagebox_ValidationXmlSuccessfull", resourceCulture);
+            }
+        }
+        
         public static string Messagebox_Warning {
             get {
                 return ResourceManager.GetString("Messagebox_Warning", resourceCulture);

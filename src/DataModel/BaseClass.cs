@@ -1,0 +1,27 @@
+namespace Norlevex.DataModel
+{
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// An object of the content store; two objects are the same when they are of one type and have
+    /// the same search path.
+    /// </summary>
+    public abstract class BaseClass
+    {
+        [XmlAttribute]
+        public string DefaultName { get; set; }
+
+        [XmlAttribute]
+        public string SearchPath { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            return obj != null && obj.GetType() == this.GetType() && ((BaseClass)obj).SearchPath == this.SearchPath;
+        }
+
+        public override int GetHashCode()
+        {
+            return this.SearchPath?.GetHashCode() ?? 0;
+        }
+    }
+}

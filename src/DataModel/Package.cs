@@ -1,0 +1,6 @@
+namespace Norlevex.DataModel
+{
+    public class Package : Container
+    {
+    }
+}

@@ -1,0 +1,20 @@
+namespace Norlevex.DataModel
+{
+    /// <summary>
+    /// A report and its specification text.
+    /// </summary>
+    public class Report : BaseClass
+    {
+        public Report()
+        {
+        }
+
+        public Report(string name, string searchPath)
+        {
+            this.DefaultName = name;
+            this.SearchPath = searchPath;
+        }
+
+        public string Specifications { get; set; }
+    }
+}

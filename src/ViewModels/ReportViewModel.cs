@@ -5,6 +5,7 @@ namespace Norlevex.Launcher.ViewModels
     using System.Threading.Tasks;
     using System.Windows;
     using System.Xml;
+    using System.Xml.Schema;
     using System.Xml.XPath;
     using System.Xml.Xsl;
 
@@ -221,6 +222,22 @@ namespace Norlevex.Launcher.ViewModels
 
         private void LoadXsd()
         {
+            try
+            {
+                // The edited text is read and compiled as a schema. Read throws XmlException on XML
+                // that is not well formed, Read and Compile throw XmlSchemaException on a bad schema.
+                var schemas = new XmlSchemaSet();
+                schemas.Add(XmlSchema.Read(XmlReader.Create(new StringReader(this.SpecificationsDocument.Text)), null));
+                schemas.Compile();
+            }
+            catch (XmlException ex)
+            {
+                MessageBox.Show(ex.Message, Norlevex.Launcher.Properties.Resources.Messagebox_Validation, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+            catch (XmlSchemaException ex)
+            {
+                MessageBox.Show(ex.Message, Norlevex.Launcher.Properties.Resources.Messagebox_Validation, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
@@ -359,9 +376,7 @@ namespace Norlevex.Launcher.ViewModels
             // Resets the text to the last loaded or applied specification.
             this.Specifications = this.report.Specifications;
             this.Refresh();
-            // Returns null rather than a Task, so a caller that awaits the result gets a
-            // NullReferenceException.
-            return null;
+            return Task.FromResult(0);
         }
 
         /// <summary>

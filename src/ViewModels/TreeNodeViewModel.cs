@@ -119,16 +119,16 @@ namespace Norlevex.Launcher.ViewModels
         }
 
         /// <summary>
-        /// Returns null rather than a completed task, so callers must check before awaiting.
+        /// Completed no-op tasks; a node that edits nothing has nothing to undo or apply.
         /// </summary>
         public virtual Task Undo()
         {
-            return null;
+            return Task.FromResult(0);
         }
 
         public virtual Task Apply()
         {
-            return null;
+            return Task.FromResult(0);
         }
     }
 }

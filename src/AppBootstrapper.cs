@@ -3,6 +3,7 @@ namespace Norlevex.Launcher
     using System;
     using System.Collections.Generic;
     using System.Windows;
+    using System.Windows.Input;
     using System.Windows.Threading;
     using Caliburn.Micro;
     using Norlevex.Launcher.Properties;
@@ -47,6 +48,7 @@ namespace Norlevex.Launcher
 
         protected override void OnUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
+            Mouse.OverrideCursor = null;
             MessageBox.Show(e.Exception.Message, Resources.ErrorBoxTitle, MessageBoxButton.OK, MessageBoxImage.Error);
             e.Handled = true;
         }

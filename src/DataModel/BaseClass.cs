@@ -8,6 +8,16 @@ namespace Norlevex.DataModel
     /// </summary>
     public abstract class BaseClass
     {
+        protected BaseClass()
+        {
+        }
+
+        protected BaseClass(string defaultName, string searchPath)
+        {
+            this.DefaultName = defaultName;
+            this.SearchPath = searchPath;
+        }
+
         [XmlAttribute]
         public string DefaultName { get; set; }
 

@@ -13,9 +13,8 @@ namespace Norlevex.DataModel
         }
 
         public JobDefinition(string name, string searchPath)
+            : base(name, searchPath)
         {
-            this.DefaultName = name;
-            this.SearchPath = searchPath;
         }
 
         [XmlElement("JobStepDefinition")]

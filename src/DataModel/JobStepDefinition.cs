@@ -13,9 +13,8 @@ namespace Norlevex.DataModel
         }
 
         public JobStepDefinition(string name, string searchPath)
+            : base(name, searchPath)
         {
-            this.DefaultName = name;
-            this.SearchPath = searchPath;
         }
 
         [XmlAttribute]

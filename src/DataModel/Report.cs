@@ -10,9 +10,8 @@ namespace Norlevex.DataModel
         }
 
         public Report(string name, string searchPath)
+            : base(name, searchPath)
         {
-            this.DefaultName = name;
-            this.SearchPath = searchPath;
         }
 
         public string Specifications { get; set; }

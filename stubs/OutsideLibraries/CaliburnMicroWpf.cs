@@ -6,6 +6,7 @@ namespace Caliburn.Micro
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
@@ -99,7 +100,8 @@ namespace Caliburn.Micro
     {
         /// <summary>
         /// Names a method of the element's DataContext that a click calls with its parameters'
-        /// defaults; the element is enabled by the model's Can{Method} property where it has one.
+        /// defaults (a returned task is awaited, so its error reaches the application); the element
+        /// is enabled by the model's Can{Method} property where it has one.
         /// </summary>
         public static readonly DependencyProperty AttachProperty = DependencyProperty.RegisterAttached(
             "Attach", typeof(string), typeof(Message), new PropertyMetadata(null, OnAttachChanged));
@@ -113,12 +115,15 @@ namespace Caliburn.Micro
             var element = (FrameworkElement)d;
             var methodName = (string)e.NewValue;
             element.SetBinding(UIElement.IsEnabledProperty, new Binding("Can" + methodName) { FallbackValue = true });
-            RoutedEventHandler handler = (sender, args) =>
+            RoutedEventHandler handler = async (sender, args) =>
             {
                 var target = element.DataContext;
                 var method = target?.GetType().GetMethods()
                     .FirstOrDefault(m => m.Name == methodName && m.GetParameters().All(p => p.IsOptional));
-                method?.Invoke(target, method.GetParameters().Select(p => p.DefaultValue).ToArray());
+                if (method?.Invoke(target, method.GetParameters().Select(p => p.DefaultValue).ToArray()) is Task task)
+                {
+                    await task;
+                }
             };
             element.AddHandler(element is MenuItem ? MenuItem.ClickEvent : ButtonBase.ClickEvent, handler);
         }

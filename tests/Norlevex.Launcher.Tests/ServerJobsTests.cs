@@ -65,6 +65,19 @@ namespace Norlevex.Launcher.Tests
         }
 
         [Fact]
+        public async Task SwitchingToAnonymousLogsOffAndTheSampleStoreAllowsNoAnonymousContent()
+        {
+            var cognos = await this.standIn.LoggedOn();
+
+            await cognos.SwitchAnonymous(true);
+
+            Assert.True(cognos.IsAnonymous);
+            Assert.False(cognos.IsLoggedOn);
+            var refused = await Assert.ThrowsAsync<HttpRequestException>(() => cognos.LoadContent("Tabs/", true));
+            Assert.Contains("no anonymous access", refused.Message);
+        }
+
+        [Fact]
         public async Task ContentTreeIsBuiltFromTabsAndGrownWithoutDuplicates()
         {
             ApplicationContext.ActiveServer = await this.standIn.LoggedOn();
@@ -102,6 +115,7 @@ namespace Norlevex.Launcher.Tests
             Assert.Equal(report.SpecificationsDocument.Text, report.Specifications);
             await cognos.UpdateReport(new Report(report.DefaultName, report.SearchPath) { Specifications = report.Specifications });
             Assert.Equal("<report name=\"Revenue by Month\" />", (await cognos.LoadReport(path)).Specifications);
+            await Assert.ThrowsAsync<HttpRequestException>(() => cognos.LoadReport("Tabs/Sales/Missing"));
         }
 
         [Fact]

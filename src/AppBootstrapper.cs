@@ -8,9 +8,11 @@ namespace Norlevex.Launcher
     using Caliburn.Micro;
     using Norlevex.Launcher.Properties;
     using Norlevex.Launcher.ViewModels;
+    using Norlevex.License;
 
     /// <summary>
-    /// Starts the program: shows the licence dialog when there is no licence, then the shell.
+    /// Starts the program: shows the licence dialog when there is no licence, then the shell, or
+    /// shuts down when the evaluation period is over.
     /// </summary>
     public class AppBootstrapper : BootstrapperBase
     {
@@ -40,6 +42,11 @@ namespace Norlevex.Launcher
             if (!IoC.Get<ShellViewModel>().HasLicense)
             {
                 IoC.Get<IWindowManager>().ShowDialog(new LicenseManagerViewModel());
+                if (LicenseManager.Instance.RemainingEvaluationInDays == 0)
+                {
+                    Application.Current.Shutdown();
+                    return;
+                }
             }
 
             Application.Current.ShutdownMode = ShutdownMode.OnLastWindowClose;

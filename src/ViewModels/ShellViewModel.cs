@@ -242,6 +242,7 @@ namespace Norlevex.Launcher.ViewModels
                 if (string.IsNullOrEmpty(ApplicationContext.Configuration?.ServerUrl)
                     || !this.UseAnonymousConnection)
                 {
+                    this.SetBusyStatus(false);
                     return;
                 }
 

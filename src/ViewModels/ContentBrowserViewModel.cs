@@ -37,33 +37,33 @@ namespace Norlevex.Launcher.ViewModels
 
         public ObservableCollection<TreeNodeViewModel> Tree => _treeViewItems;
 
-        public void OnSelectedItemChanged(TreeNodeViewModel nodeVm)
+        public async void OnSelectedItemChanged(TreeNodeViewModel nodeVm)
         {
             // Unsaved edits on the node being left must be applied or undone before switching,
             // otherwise they would be lost silently.
             if (ActiveItem?.IsChanged == true)
             {
-                AskForSavingData();
+                await AskForSavingData();
             }
 
             ActivateItem(nodeVm);
             ActiveItem = nodeVm;
         }
 
-        private void AskForSavingData()
+        private async Task AskForSavingData()
         {
             if (MessageBox.Show(Resources.UnsavedChangesWarningMessage,
                     Resources.UnsavedChangesWarningCaption,
                     MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
             {
 
-                // The returned Task is not awaited, so the new node may be activated before saving
-                // finishes.
-                ActiveItem.Apply();
+                // Saving finishes before the new node is activated; a failed save stops the switch
+                // and its error reaches the application.
+                await ActiveItem.Apply();
             }
             else
             {
-                ActiveItem.Undo();
+                await ActiveItem.Undo();
             }
         }
 

@@ -72,15 +72,21 @@ namespace Norlevex.Launcher.ViewModels
         public override async Task Apply()
         {
             SetBusyStatus(true);
-            // The sent definition is assembled from the current step nodes, keeping the stored
-            // name and search path.
-            var jd = BuildDefinition();
-            await ApplicationContext.ActiveServer.UpdateJob(jd);
-            // After the update, nodes are rebuilt from the sent definition, so they become the new
-            // baseline for Undo.
-            Resolve(jd);
-            Refresh();
-            SetBusyStatus(false);
+            try
+            {
+                // The sent definition is assembled from the current step nodes, keeping the stored
+                // name and search path.
+                var jd = BuildDefinition();
+                await ApplicationContext.ActiveServer.UpdateJob(jd);
+                // After the update, nodes are rebuilt from the sent definition, so they become the
+                // new baseline for Undo.
+                Resolve(jd);
+                Refresh();
+            }
+            finally
+            {
+                SetBusyStatus(false);
+            }
         }
 
         private JobDefinition BuildDefinition()

@@ -87,11 +87,17 @@ namespace Norlevex.Launcher.ViewModels
             // they stood when Apply began.
             var jobStepDefinition = ToJobStepDefinition();
             SetBusyStatus(true);
-            await ApplicationContext.ActiveServer.UpdateJobStep(jobStepDefinition);
-            // The sent definition becomes the new baseline, so IsChanged reads false afterwards.
-            SetJobStepDefinition(jobStepDefinition);
-            Refresh();
-            SetBusyStatus(false);
+            try
+            {
+                await ApplicationContext.ActiveServer.UpdateJobStep(jobStepDefinition);
+                // The sent definition becomes the new baseline, so IsChanged reads false afterwards.
+                SetJobStepDefinition(jobStepDefinition);
+                Refresh();
+            }
+            finally
+            {
+                SetBusyStatus(false);
+            }
         }
 
         public JobStepDefinition ToJobStepDefinition()

@@ -187,14 +187,14 @@ namespace Norlevex.Launcher.ViewModels
             get
             {
                 // A value counts as changed when its own wrapper reports so; removing and adding
-                // shows up only through the count test below.
+                // shows up through the comparison of all values below.
                 if (this.parameterValues.Any(v => v.IsChanged))
                 {
                     return true;
                 }
-                // Comparing counts only means removing one value and adding another leaves the
-                // count equal, so IsChanged stays false unless a wrapper reports a change.
-                return this.parameterValues.Count != this.dataObject.Values.Count;
+                // The current values are compared in order with the stored ones, so removing one
+                // value and adding another counts as a change even when the count stays equal.
+                return !this.ToParameter().Values.SequenceEqual(this.dataObject.Values);
             }
         }
 
@@ -227,16 +227,21 @@ namespace Norlevex.Launcher.ViewModels
         /// </summary>
         public override async Task Apply()
         {
-            // The busy flag is cleared only after the server call returns; if UpdateParameter
-            // throws, the node stays busy.
+            // The busy flag is cleared however the server call ends.
             this.SetBusyStatus(true);
-            Parameter parameter = this.ToParameter();
-            await ApplicationContext.ActiveServer.UpdateParameter(this.jobStepDefinitionPath, parameter);
-            // The sent Parameter becomes the new baseline, so IsChanged reads false after a
-            // successful apply.
-            this.SetNewDataObject(parameter);
-            this.Refresh();
-            this.SetBusyStatus(false);
+            try
+            {
+                Parameter parameter = this.ToParameter();
+                await ApplicationContext.ActiveServer.UpdateParameter(this.jobStepDefinitionPath, parameter);
+                // The sent Parameter becomes the new baseline, so IsChanged reads false after a
+                // successful apply.
+                this.SetNewDataObject(parameter);
+                this.Refresh();
+            }
+            finally
+            {
+                this.SetBusyStatus(false);
+            }
         }
 
         /// <summary>

@@ -142,8 +142,14 @@ namespace Norlevex.Launcher.ViewModels
         protected override async void OnActivate()
         {
             SetBusyStatus(true);
-            await Load();
-            SetBusyStatus(false);
+            try
+            {
+                await Load();
+            }
+            finally
+            {
+                SetBusyStatus(false);
+            }
         }
 
         /// <summary>
@@ -318,9 +324,15 @@ namespace Norlevex.Launcher.ViewModels
             if (result == true)
             {
                 SetBusyStatus(true);
-                var fileContent = await ReadFileAsync(openDialog.FileName);
-                this.Specifications = fileContent;
-                SetBusyStatus(false);
+                try
+                {
+                    var fileContent = await ReadFileAsync(openDialog.FileName);
+                    this.Specifications = fileContent;
+                }
+                finally
+                {
+                    SetBusyStatus(false);
+                }
             }
         }
 
@@ -359,10 +371,17 @@ namespace Norlevex.Launcher.ViewModels
             // only after UpdateReport completes.
             var report = new Report(this.report.DefaultName,this.report.SearchPath);
             report.Specifications = this.SpecificationsDocument.Text;
-            await ApplicationContext.ActiveServer.UpdateReport(report);
+            try
+            {
+                await ApplicationContext.ActiveServer.UpdateReport(report);
 
-            this.report = report;
-            SetBusyStatus(false);
+                this.report = report;
+            }
+            finally
+            {
+                SetBusyStatus(false);
+            }
+
             Refresh();
         }
 

@@ -115,8 +115,8 @@ namespace Norlevex.Launcher.ViewModels
         #region Public Methods and Operators
 
         /// <summary>
-        /// Async void, so callers cannot await it; an exception from GetNamespaces skips clearing
-        /// the busy status. With no server, the list is left as it is.
+        /// Async void, so callers cannot await it; the busy status is cleared even when
+        /// GetNamespaces throws. With no server, the list is left as it is.
         /// </summary>
         public async void LoadNamespaces()
         {
@@ -127,11 +127,16 @@ namespace Norlevex.Launcher.ViewModels
 
             this.SetBusyStatus(true);
 
-            var namespaces = await this.server.GetNamespaces();
+            try
+            {
+                var namespaces = await this.server.GetNamespaces();
 
-            this.OnSetNamespaces(namespaces);
-
-            this.SetBusyStatus(false);
+                this.OnSetNamespaces(namespaces);
+            }
+            finally
+            {
+                this.SetBusyStatus(false);
+            }
         }
 
         #endregion

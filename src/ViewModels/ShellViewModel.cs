@@ -196,6 +196,11 @@ namespace Norlevex.Launcher.ViewModels
                     await this.ConnectToCognos(ApplicationContext.Configuration.ServerUrl);
                     this.SetBusyStatus(false);
                     this.Refresh();
+
+                    if (ApplicationContext.ActiveServer == null)
+                    {
+                        return;
+                    }
                 }
 
                 ServerLoginViewModel serverLoginHandler = new ServerLoginViewModel(ApplicationContext.ActiveServer);
@@ -249,7 +254,7 @@ namespace Norlevex.Launcher.ViewModels
                 await this.ConnectToCognos(ApplicationContext.Configuration.ServerUrl);
             }
 
-            var baseClasses = await ApplicationContext.ActiveServer?.LoadContent("Tabs/", true);
+            var baseClasses = ApplicationContext.ActiveServer == null ? null : await ApplicationContext.ActiveServer.LoadContent("Tabs/", true);
 
             this.UpdateContentStoreBindingSource(baseClasses);
             this.SetBusyStatus(false);

@@ -64,8 +64,8 @@ namespace Norlevex.Launcher.ViewModels
                 var container = child.dataObject as Container;
                 if (container == null)
                     continue;
-                // With no active server the awaited task is null and awaiting it throws.
-                var containerChildren = await ApplicationContext.ActiveServer?.LoadContent(container.ContentSearchPath, true);
+                // With no active server nothing is loaded.
+                var containerChildren = ApplicationContext.ActiveServer == null ? null : await ApplicationContext.ActiveServer.LoadContent(container.ContentSearchPath, true);
                 if (containerChildren == null) continue;
                 foreach (var dataModel in containerChildren)
                 {

@@ -12,6 +12,7 @@ namespace Norlevex.Launcher.Tests
 
     // Each job against the stand-in server, through the view models as far as they run without
     // WPF; where a path reaches the busy cursor (WPF), through CognosServer as the view model calls it.
+    // The failure cases run the view models with UiThreadRecorder in the dispatcher's place.
     public class ServerJobsTests : System.IDisposable
     {
         private readonly StandIn standIn = new StandIn();
@@ -38,6 +39,17 @@ namespace Norlevex.Launcher.Tests
             Assert.Equal(new[] { "Partners" }, login.Namespaces);
             Assert.Equal("Partners", login.SelectedNamespace);
             Assert.Equal(new[] { "Corporate", "Partners" }, await new CognosServer(this.standIn.Url, false).GetNamespaces());
+
+            var stopped = new StandIn();
+            stopped.Dispose();
+            using (var ui = new UiThreadRecorder())
+            {
+                ui.Run(new ServerLoginViewModel(new CognosServer(stopped.Url, false)).LoadNamespaces);
+                StandIn.WaitFor(() => ui.Errors.Length == 1);
+
+                Assert.IsType<HttpRequestException>(ui.Errors.Single());
+                Assert.Equal(new[] { true, false }, ui.BusyStates);
+            }
         }
 
         [Fact]
@@ -97,6 +109,10 @@ namespace Norlevex.Launcher.Tests
 
             Assert.Equal(new[] { "Revenue by Month" }, sales.Children[0].Children.Select(n => n.Label));
             Assert.IsType<ReportViewModel>(sales.Children[0].Children[0]);
+
+            ApplicationContext.ActiveServer = null;
+            await sales.LoadChildren();
+            Assert.Single(sales.Children[0].Children);
         }
 
         [Fact]
@@ -116,6 +132,16 @@ namespace Norlevex.Launcher.Tests
             await cognos.UpdateReport(new Report(report.DefaultName, report.SearchPath) { Specifications = report.Specifications });
             Assert.Equal("<report name=\"Revenue by Month\" />", (await cognos.LoadReport(path)).Specifications);
             await Assert.ThrowsAsync<HttpRequestException>(() => cognos.LoadReport("Tabs/Sales/Missing"));
+
+            ApplicationContext.ActiveServer = cognos;
+            using (var ui = new UiThreadRecorder())
+            {
+                ui.Run(new ReportViewModel(new Report("Missing", "Tabs/Sales/Missing")).Activate);
+                StandIn.WaitFor(() => ui.Errors.Length == 1);
+
+                Assert.IsType<HttpRequestException>(ui.Errors.Single());
+                Assert.Equal(new[] { true, false }, ui.BusyStates);
+            }
         }
 
         [Fact]
@@ -129,6 +155,7 @@ namespace Norlevex.Launcher.Tests
             region.RemoveValue();
             Assert.True(region.IsChanged);
             region.AddValue();
+            Assert.True(region.IsChanged);
             region.RemoveValue();
 
             Assert.True(region.IsChanged);
@@ -159,6 +186,15 @@ namespace Norlevex.Launcher.Tests
             job.Steps.Add(stored.ToJobStepDefinition());
             await cognos.UpdateJob(job);
             Assert.Equal("Next year", (await this.LoadStep(cognos, 1)).SelectedParameter.ParameterValues[1].DisplayValue);
+
+            // Not logged on, the server refuses the updates.
+            ApplicationContext.ActiveServer = new CognosServer(this.standIn.Url, false);
+            using (var ui = new UiThreadRecorder())
+            {
+                await Assert.ThrowsAsync<HttpRequestException>(() => stored.Apply());
+                await Assert.ThrowsAsync<HttpRequestException>(() => TreeNodeFactory.CreateTreeNodeViewModel(job).Apply());
+                Assert.Equal(new[] { true, false, true, false }, ui.BusyStates);
+            }
         }
 
         [Fact]

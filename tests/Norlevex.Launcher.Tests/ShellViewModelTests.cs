@@ -1,5 +1,6 @@
 namespace Norlevex.Launcher.Tests
 {
+    using System.Threading.Tasks;
     using Caliburn.Micro;
     using Norlevex.Events;
     using Norlevex.Launcher.ViewModels;
@@ -28,7 +29,7 @@ namespace Norlevex.Launcher.Tests
         }
 
         [Fact]
-        public void StartsUnlicensedAndAnonymousConnectionReplacesLogOn()
+        public async Task StartsUnlicensedAndAnonymousConnectionReplacesLogOn()
         {
             ApplicationContext.Configuration.ServerUrl = "http://localhost:1/";
             var shell = new ShellViewModel(new EventAggregator());
@@ -41,6 +42,15 @@ namespace Norlevex.Launcher.Tests
             Assert.True(shell.UseAnonymousConnection);
             Assert.False(shell.CanLogOn);
             Assert.True(shell.CanReloadContent);
+
+            ApplicationContext.Configuration.ServerUrl = "no server address";
+            using (var ui = new UiThreadRecorder())
+            {
+                await shell.ReloadContent();
+
+                Assert.Null(ApplicationContext.ActiveServer);
+                Assert.Equal(new[] { true, false }, ui.BusyStates);
+            }
         }
     }
 }

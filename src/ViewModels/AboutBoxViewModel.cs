@@ -1,6 +1,4 @@
-using System;
 using System.Reflection;
-using System.Windows;
 using Caliburn.Micro;
 using Norlevex.Launcher.Properties;
 using System.Text.RegularExpressions;

@@ -1,10 +1,7 @@
-using System;
 using System.Linq;
 using Norlevex.DataModel;
-using Caliburn.Micro;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using Norlevex.Communication;
 
 namespace Norlevex.Launcher.ViewModels
 {

@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using Norlevex.Launcher.Properties;
-using Norlevex.Communication;
 
 namespace Norlevex.Launcher.ViewModels
 {

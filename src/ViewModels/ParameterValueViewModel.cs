@@ -1,6 +1,5 @@
 using Norlevex.DataModel;
 using Caliburn.Micro;
-using System;
 using System.Threading.Tasks;
 
 namespace Norlevex.Launcher.ViewModels

@@ -1,6 +1,5 @@
 namespace Norlevex.Launcher.ViewModels
 {
-    using System;
     using System.IO;
     using System.Threading.Tasks;
     using System.Windows;

@@ -10,7 +10,6 @@ namespace Norlevex.Launcher.ViewModels
     using Norlevex.Communication;
     using Norlevex.DataModel;
     using Norlevex.Events;
-    using Norlevex.Launcher.Behaviors;
     using Caliburn.Micro;
     using LogicNP.CryptoLicensing;
 

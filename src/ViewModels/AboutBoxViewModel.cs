@@ -144,8 +144,7 @@ namespace Norlevex.Launcher.ViewModels
             // Regex group indexers never return null; an unknown name or a failed match gives an
             // unsuccessful group whose Value is empty, so every property ends up empty rather than
             // null.
-            var companyGroup = match.Groups[StringTable2.GetString(5935)];
-            LicensedToCompany = companyGroup == null ? null : companyGroup.Value;
+            LicensedToCompany = match.Groups[StringTable2.GetString(5935)]?.Value;
             LicensedToName = match.Groups[StringTable2.GetString(5950)]?.Value;
             LicensedToEmail = match.Groups[StringTable2.GetString(5959)]?.Value;
             LicensedToPhone = match.Groups[StringTable2.GetString(5970)]?.Value;

@@ -135,7 +135,7 @@ namespace Norlevex.Launcher.ViewModels
         {
             if (this.SelectedValue != null)
             {
-                var result = this.ParameterValues.Remove(this.SelectedValue);
+                this.ParameterValues.Remove(this.SelectedValue);
                 // The first remaining value becomes selected, or null once the list is empty,
                 // which makes further RemoveValue calls do nothing.
                 this.SelectedValue = this.ParameterValues.FirstOrDefault();

@@ -157,19 +157,13 @@ namespace Norlevex.Launcher.ViewModels
         /// </summary>
         private async Task Load()
         {
-            var result =
-                await ApplicationContext.ActiveServer.LoadReport(this.report.SearchPath);
-            this.report  = result;
+            this.report = await ApplicationContext.ActiveServer.LoadReport(this.report.SearchPath);
             this.Specifications = this.report.Specifications;
         }
 
         public void ValidateXml()
         {
-            // The local copy shadows the property so the switch reads one value even if the
-            // property changes meanwhile.
-            var validationType = this.ValidationType;
-
-           switch (validationType)
+           switch (this.ValidationType)
            {
                case ValidationTypeEnum.Xml:
                    this.ValidateXml(true);
@@ -214,15 +208,13 @@ namespace Norlevex.Launcher.ViewModels
             }
             catch (XmlException ex)
             {
-                var result = MessageBox.Show(ex.Message, Norlevex.Launcher.Properties.Resources.Messagebox_Validation, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(ex.Message, Norlevex.Launcher.Properties.Resources.Messagebox_Validation, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             catch (XsltException ex)
             {
 
-                var result = MessageBox.Show(ex.Message, Norlevex.Launcher.Properties.Resources.Messagebox_Validation, MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(ex.Message, Norlevex.Launcher.Properties.Resources.Messagebox_Validation, MessageBoxButton.OK, MessageBoxImage.Error);
             }
-
-            return;
         }
 
         private void LoadXsd()
@@ -325,8 +317,7 @@ namespace Norlevex.Launcher.ViewModels
                 SetBusyStatus(true);
                 try
                 {
-                    var fileContent = await ReadFileAsync(openDialog.FileName);
-                    this.Specifications = fileContent;
+                    this.Specifications = await ReadFileAsync(openDialog.FileName);
                 }
                 finally
                 {
@@ -339,9 +330,7 @@ namespace Norlevex.Launcher.ViewModels
         {
             // The read runs on a worker thread so the UI stays responsive. An IO failure surfaces
             // at the await inside LoadFile.
-            var fileReaderTask = Task.Run(() => File.ReadAllText(path));
-            var fileContent = await fileReaderTask;
-            return fileContent;
+            return await Task.Run(() => File.ReadAllText(path));
         }
 
         /// <summary>

@@ -94,7 +94,7 @@ namespace Norlevex.Launcher.ViewModels
                 this.aboutHandler.Value.ParseLicenseText(this.licenseText);
             }
 
-            bool? result = this.windowManager.ShowDialog(this.aboutHandler.Value);
+            this.windowManager.ShowDialog(this.aboutHandler.Value);
         }
 
         public async void CheckForUpdates()
@@ -114,7 +114,7 @@ namespace Norlevex.Launcher.ViewModels
                 Version currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
                 if (currentVersion.CompareTo(updateInfo.Version) >= 0)
                 {
-                    MessageBoxResult result = MessageBox.Show(Properties.Resources.UsingLatestVersion, Properties.Resources.CheckForUpdateMessageTitle, MessageBoxButton.OK);
+                    MessageBox.Show(Properties.Resources.UsingLatestVersion, Properties.Resources.CheckForUpdateMessageTitle, MessageBoxButton.OK);
                 }
                 else if (MessageBox.Show(string.Format(Properties.Resources.UpdateMessageFormat, currentVersion.ToString(), updateInfo.Version.ToString()), Properties.Resources.CheckForUpdateMessageTitle, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
@@ -123,7 +123,7 @@ namespace Norlevex.Launcher.ViewModels
             }
             catch (Exception)
             {
-                MessageBoxResult result = MessageBox.Show(Properties.Resources.ErrorCheckingForUpdate, Properties.Resources.ErrorBoxTitle, MessageBoxButton.OK);
+                MessageBox.Show(Properties.Resources.ErrorCheckingForUpdate, Properties.Resources.ErrorBoxTitle, MessageBoxButton.OK);
                 this.SetBusyStatus(false);
                 return;
             }

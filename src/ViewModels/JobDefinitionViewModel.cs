@@ -10,7 +10,7 @@ namespace Norlevex.Launcher.ViewModels
     /// </summary>
     public class JobDefinitionViewModel : TreeNodeViewModel
     {
-        private JobDefinition _jobdefinition;
+        private JobDefinition _jobDefinition;
         private JobStepDefinitionViewModel _selectedJobStep;
 
         public JobDefinitionViewModel(BaseClass dataObject) : base(dataObject)
@@ -18,18 +18,18 @@ namespace Norlevex.Launcher.ViewModels
             ImageKey = ImageKeys.JobIcon;
             CanChange = true;
 
-            Resolve(dataObject);   
+            SetJobDefinition(dataObject);   
         }
 
         /// <summary>
         /// Rebuilds the step nodes from a definition, discarding any edits held in the old nodes,
         /// and selects the first step when there is one.
         /// </summary>
-        private void Resolve(BaseClass dataObject)
+        private void SetJobDefinition(BaseClass dataObject)
         {
-            _jobdefinition = dataObject as JobDefinition;
+            _jobDefinition = dataObject as JobDefinition;
             Children.Clear();
-            _jobdefinition.Steps.ToList().ForEach(CreateChildrenNode);
+            _jobDefinition.Steps.ToList().ForEach(CreateChildrenNode);
             if (Children.Any()) SelectedJobStep = Children.First() as JobStepDefinitionViewModel;
         }
 
@@ -65,7 +65,7 @@ namespace Norlevex.Launcher.ViewModels
         {
             // Rebuilding from the stored definition drops step edits, since they live only in the
             // step nodes.
-            Resolve(_jobdefinition);
+            SetJobDefinition(_jobDefinition);
             Refresh();
         }
 
@@ -80,7 +80,7 @@ namespace Norlevex.Launcher.ViewModels
                 await ApplicationContext.ActiveServer.UpdateJob(jd);
                 // After the update, nodes are rebuilt from the sent definition, so they become the
                 // new baseline for Undo.
-                Resolve(jd);
+                SetJobDefinition(jd);
                 Refresh();
             }
             finally
@@ -91,7 +91,7 @@ namespace Norlevex.Launcher.ViewModels
 
         private JobDefinition BuildDefinition()
         {
-            var jd = new JobDefinition(_jobdefinition.DefaultName, _jobdefinition.SearchPath);
+            var jd = new JobDefinition(_jobDefinition.DefaultName, _jobDefinition.SearchPath);
             foreach (var vm in Children)
             {
                 jd.Steps.Add((vm as JobStepDefinitionViewModel).ToJobStepDefinition());

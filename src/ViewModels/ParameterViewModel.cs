@@ -32,7 +32,7 @@ namespace Norlevex.Launcher.ViewModels
         /// <summary>
         ///     The add parameter view model.
         /// </summary>
-        private Lazy<AddParameterViewModel> addParameterViewMode = new Lazy<AddParameterViewModel>();
+        private Lazy<AddParameterViewModel> addParameterViewModel = new Lazy<AddParameterViewModel>();
         /// <summary>
         ///     The window manager.
         /// </summary>
@@ -99,14 +99,14 @@ namespace Norlevex.Launcher.ViewModels
                 // notice until one of them is selected.
                 if (this.selectedValue != null)
                 {
-                    this.selectedValue.PropertyChanged -= this.OnParameterValuePropertyChanger;
+                    this.selectedValue.PropertyChanged -= this.OnParameterValuePropertyChanged;
                 }
 
                 this.selectedValue = value;
 
                 if (this.selectedValue != null)
                 {
-                    this.selectedValue.PropertyChanged += this.OnParameterValuePropertyChanger;
+                    this.selectedValue.PropertyChanged += this.OnParameterValuePropertyChanged;
                 }
                 // Selection alone changes nothing saved; the notice lets bindings re-read
                 // IsChanged for the newly watched value.
@@ -123,7 +123,7 @@ namespace Norlevex.Launcher.ViewModels
         /// <param name="e">
         ///     Event information describing the event.
         /// </param>
-        private void OnParameterValuePropertyChanger(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void OnParameterValuePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             this.NotifyOfPropertyChange("IsChanged");
         }
@@ -150,12 +150,12 @@ namespace Norlevex.Launcher.ViewModels
         {
             // The same dialog view model is reused on every call, so fields entered last time may
             // still be filled when it opens again.
-            AddParameterViewModel test = this.addParameterViewMode.Value;
-            this.windowManager.ShowDialog(test, null, null);
+            AddParameterViewModel dialog = this.addParameterViewModel.Value;
+            this.windowManager.ShowDialog(dialog, null, null);
             // Only a confirmed dialog adds a value; the new value is not selected.
-            if (test.Result)
+            if (dialog.Result)
             {
-                var pv = new ParameterValue(test.UseValue, test.DisplayValue, test.Inclusive);
+                var pv = new ParameterValue(dialog.UseValue, dialog.DisplayValue, dialog.Inclusive);
                 this.ParameterValues.Add(new ParameterValueViewModel(pv));
                 this.NotifyOfPropertyChange("IsChanged");
             }

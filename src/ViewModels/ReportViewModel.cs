@@ -48,7 +48,7 @@ namespace Norlevex.Launcher.ViewModels
                 //remove event handler with old TextDocument
                 if (specificationsDocument != null)
                 {
-                    specificationsDocument.Changed -= doc_TextChanged;
+                    specificationsDocument.Changed -= OnSpecificationsDocumentChanged;
                 }
 
                 specificationsDocument = value;
@@ -57,7 +57,7 @@ namespace Norlevex.Launcher.ViewModels
                
                 if (specificationsDocument != null)
                 {
-                    specificationsDocument.Changed += doc_TextChanged;
+                    specificationsDocument.Changed += OnSpecificationsDocumentChanged;
                 }
                 
                 NotifyOfPropertyChange("SpecificationsDocument");
@@ -125,7 +125,7 @@ namespace Norlevex.Launcher.ViewModels
         /// Only the cached string is updated here. The document is not rebuilt, which would replace
         /// the one being typed into.
         /// </summary>
-        private void doc_TextChanged(object sender, DocumentChangeEventArgs e)
+        private void OnSpecificationsDocumentChanged(object sender, DocumentChangeEventArgs e)
         {
             xmlSchema = SpecificationsDocument.Text;
             NotifyOfPropertyChange("Specifications");

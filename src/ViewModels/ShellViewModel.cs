@@ -266,22 +266,22 @@ namespace Norlevex.Launcher.ViewModels
 
         public async void SetServerUrl()
         {
-            ServerUrlInputViewModel worker = this.serverUrlHandler.Value;
-            this.windowManager.ShowDialog(worker);
+            ServerUrlInputViewModel dialog = this.serverUrlHandler.Value;
+            this.windowManager.ShowDialog(dialog);
 
-            if (!worker.Result)
+            if (!dialog.Result)
             {
                 return;
             }
 
-            if (!string.Equals(ApplicationContext.ActiveServer?.ServerUrl, worker.ServerUrl))
+            if (!string.Equals(ApplicationContext.ActiveServer?.ServerUrl, dialog.ServerUrl))
             {
                 this.SetBusyStatus(true);
-                await this.ConnectToCognos(worker.ServerUrl);
+                await this.ConnectToCognos(dialog.ServerUrl);
                 this.SetBusyStatus(false);
                 this.Refresh();
 
-                ApplicationContext.Configuration.ServerUrl = worker.ServerUrl;
+                ApplicationContext.Configuration.ServerUrl = dialog.ServerUrl;
             }
         }
 
